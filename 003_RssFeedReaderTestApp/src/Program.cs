@@ -8,10 +8,10 @@ namespace RssFeedReaderTestApp
     {
         static void Main(string[] args)
         {
-            string url = "http://blog.example/feeds/posts/default?alt=rss&start-index=25";
+            string url = args.Length > 0 ? args[0] : "http://blog.example/feeds/posts/default?alt=rss&start-index=25";
             RssFeedReader reader = new RssFeedReader(url);
             reader.UseProxy = true;
-            reader.ProxyUrl = "http://proxy.example:8080/";
+            reader.ProxyUrl = args.Length > 1 ? args[1] : "http://proxy.example:8080/";
             reader.ReadFeed();
 
             // Iterates whatever ReadFeed loaded; if the proxy or URL fails, no article is stored.
