@@ -60,7 +60,7 @@ public class FeedTests
         {
             var reader = new RssFeedReader("http://blog.example/feed.xml") { UseProxy = true, ProxyUrl = Listener };
             var feed = reader.ReadFeed();
-            Assert.Equal(2, new List<object>(feed.Items).Count);
+            Assert.Equal(3, new List<object>(feed.Items).Count);
 
             reader.UseProxy = false;
             Assert.Throws<WebException>(() => reader.ReadFeed());
@@ -76,13 +76,14 @@ public class FeedTests
             + "feed.xml\" /></appSettings></configuration>");
         AppDomain.CurrentDomain.SetData("APP_CONFIG_FILE", config);
 
-        Assert.Equal(new[] { "article-1|2026-12-07 00:00:00|news,dotnet", "article-2|2026-12-08 00:00:00|" },
+        Assert.Equal(new[] { "article-1|2026-12-07 00:00:00|news,dotnet", "article-2|2026-12-08 00:00:00|",
+            "article-3|2026-12-09 00:00:00|" },
             RunAndReadArticles("ElvefenRssImport"));
     }
 
     [Fact]
     public void TestAppStoresArticlesReadThroughProxy()
     {
-        Assert.Equal(2, RunAndReadArticles("RssFeedReaderTestApp", "http://blog.example/feed.xml", Listener).Count);
+        Assert.Equal(3, RunAndReadArticles("RssFeedReaderTestApp", "http://blog.example/feed.xml", Listener).Count);
     }
 }

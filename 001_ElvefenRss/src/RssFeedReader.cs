@@ -35,10 +35,10 @@ namespace Elvefen.Rss
                 request.Proxy = new WebProxy(ProxyUrl);
             }
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-            Stream stream = response.GetResponseStream();
+            using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            using Stream stream = response.GetResponseStream();
 
-            XmlReader reader = XmlReader.Create(stream);
+            using XmlReader reader = XmlReader.Create(stream);
             // Feed is replaced on every read; if loading throws, the previous feed stays in place.
             Feed = SyndicationFeed.Load(reader);
         }

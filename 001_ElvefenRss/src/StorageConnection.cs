@@ -16,7 +16,7 @@ namespace Elvefen.Storage
                     "INSERT INTO Articles VALUES ($id, $title, $summary, $publishDate, $tags)";
                 command.Parameters.AddWithValue("$id", id);
                 command.Parameters.AddWithValue("$title", title);
-                command.Parameters.AddWithValue("$summary", summary);
+                command.Parameters.AddWithValue("$summary", (object)summary ?? DBNull.Value);
                 command.Parameters.AddWithValue("$publishDate", publishDate);
                 command.Parameters.AddWithValue("$tags", string.Join(",", tags));
                 command.ExecuteNonQuery();

@@ -43,7 +43,7 @@ namespace Elvefen.Rss.Import
 
                 // .Date keeps only the calendar day of the publish time and drops the time of day
                 // and the offset.
-                StorageConnection.AddArticle(item.Title.Text, item.Summary.Text,
+                StorageConnection.AddArticle(item.Title.Text, item.Summary?.Text,
                     item.PublishDate.Date, item.Id, tags.ToArray());
             }
         }

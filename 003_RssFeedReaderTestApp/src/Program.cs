@@ -24,7 +24,7 @@ namespace RssFeedReaderTestApp
                 // PublishDate.Date keeps only the calendar day, dropping the time of day before
                 // storage.
                 Elvefen.Storage.StorageConnection.AddArticle(
-                    article.Title.Text, article.Summary.Text, article.PublishDate.Date, article.Id, cats.ToArray());
+                    article.Title.Text, article.Summary?.Text, article.PublishDate.Date, article.Id, cats.ToArray());
             }
         }
     }
